@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using SmallBusinessFYI.Code;
+using GalleTo.Code;
 
 namespace SmallBusinessFYI
 {

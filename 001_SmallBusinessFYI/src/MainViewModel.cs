@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using SmallBusinessFYI.Code;
+using GalleTo.Code;
 
 namespace SmallBusinessFYI
 {
@@ -379,8 +380,7 @@ namespace SmallBusinessFYI
 
         public void LoadStateData(string state)
         {
-            // The state is passed where the other calls pass keywords, with a null state.
-            _finder.GetGrantLoans(state, null, SPECIALTY_TYPE.general_purpose);
+            _finder.GetGrantLoans(Keywords, state, SPECIALTY_TYPE.general_purpose);
             _finder.GetLicenseSites(state, BUSINESS_TYPE.Other);
             _finder.GetGovernmentSites(state, null);
             _finder.GetPrograms(state, INDUSTRY_TYPE.ALL, PROGRAM_TYPE.ALL);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Xml.Linq;
 using System.Net.NetworkInformation;
+using GalleTo.Code;
 
 
 namespace SmallBusinessFYI.Code

@@ -23,6 +23,7 @@ namespace GalleTo.Code
         /// Opportunities - http://green.evlevia.gov/api/sb_search.xml?keyword={0}
         /// Solicitations - http://www.sbir.gov/api/solicitations.xml?keyword={0}
         /// Greens - http://green.evlevia.gov/api/green_search.xml?keyword={0}
+        /// Awards - http://www.sbir.gov/api/awards.xml?keyword={0}
         /// </summary>
         public void GetPrograms(string keyword)
         {
@@ -48,6 +49,7 @@ namespace GalleTo.Code
 
         public void GetAwards(string keyword)
         {
+            GetResults(string.Format("http://www.sbir.gov/api/awards.xml?keyword={0}", keyword), keyword, ProcessAwards);
         }
 
         /// <summary>
@@ -146,7 +148,7 @@ namespace GalleTo.Code
                     // Same all-or-nothing rule: any missing element fails the whole response.
                     Award result = new Award()
                 {
-                    _abstract = x.Element("_abstract").Value,
+                    _abstract = x.Element("abstract").Value,
                     agency = x.Element("agency").Value,
                     company = x.Element("company").Value,
                     link = x.Element("link").Value,
