@@ -9,7 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using GDIS.Core.GIS;
+using TALVERIA.Core.GIS;
 using OpenMapper;
 using System.Windows.Media.Imaging;
 using Winphone.Core.GIS;
@@ -79,8 +79,8 @@ namespace GalleTo.Views
                 Description = "Bureau of Land Management",
                 ImageUrl = "www.geocommunicator.gov",
                 Name = "GeoCommunicator",
-                Server = GDIS.Core.Configuration.ServerCollection.Create(
-                new GDIS.Core.Configuration.SERVERSERVER()
+                Server = TALVERIA.Core.Configuration.ServerCollection.Create(
+                new TALVERIA.Core.Configuration.SERVERSERVER()
                 {
                     display = "Bureau of Land Management",
                     host = "www.geocommunicator.gov",
@@ -94,7 +94,7 @@ namespace GalleTo.Views
                 {
                     Description = "Solar Sites",
                     Name = "Solar",
-                    Service = new GDIS.Core.GIS.ESRI.EsriService("Solar")
+                    Service = new TALVERIA.Core.GIS.ESRI.EsriService("Solar")
                     {
                           ServiceType = ServiceType.ESRI_MAPSERVER,                    
                     }
@@ -103,7 +103,7 @@ namespace GalleTo.Views
                 {
                     Description = "Public Lands",
                     Name = "PLSS",
-                    Service = new GDIS.Core.GIS.ESRI.EsriService("PLSS")
+                    Service = new TALVERIA.Core.GIS.ESRI.EsriService("PLSS")
                     {
                           ServiceType = ServiceType.ESRI_MAPSERVER
                     }
@@ -112,7 +112,7 @@ namespace GalleTo.Views
                 {
                     Description = "Oil & Gas Leases",
                     Name = "Oil_Gas",
-                    Service = new GDIS.Core.GIS.ESRI.EsriService("Oil_Gas")
+                    Service = new TALVERIA.Core.GIS.ESRI.EsriService("Oil_Gas")
                     {
                         ServiceType = ServiceType.ESRI_MAPSERVER
                     }
@@ -122,7 +122,7 @@ namespace GalleTo.Views
             _currentServer.Server.AddService("Solar Sites", "Solar", ServiceType.ESRI_MAPSERVER);
             _currentServer.Server.AddService("Oil & Gas Leases", "Oil_Gas", ServiceType.ESRI_MAPSERVER);
             _currentServer.Server.AddService("Full Map", "mapc", ServiceType.ESRI_MAPSERVER);
-            _currentServer.Server.AddService("Basemaps", "Basemaps", GDIS.Core.GIS.ServiceType.ESRI_MAPSERVER);
+            _currentServer.Server.AddService("Basemaps", "Basemaps", TALVERIA.Core.GIS.ServiceType.ESRI_MAPSERVER);
             // Extents are assigned by position in Services, so they depend on the order of the
             // AddService calls above.
             _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
