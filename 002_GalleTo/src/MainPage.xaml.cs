@@ -23,6 +23,7 @@ namespace GalleTo
 
             // The shared view model keeps a reference to this page through this subscription.
             App.ViewModel.PropertyChanged += new PropertyChangedEventHandler(ViewModel_PropertyChanged);
+            officeTypeControl1.OnClose += (sender, e) => App.ViewModel.LoadOffices(officeTypeControl1.Type, officeTypeControl1.ZipCode);
         }
 
         void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
