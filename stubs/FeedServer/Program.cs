@@ -46,7 +46,7 @@ namespace FeedServer
             else if (path == "/api/office_search.xml")
                 answer = Records("office_search", r => EqualsChild(r, "type", query("type")) && EqualsChild(r, "field_postal_code_value", query("zip")));
             else if (path == "/api/awards.xml" || path == "/api/solicitations.xml")
-                answer = Records(path.Substring(5, path.Length - 9), r => AnyChild(r, query("keyword")) && EqualsChild(r, "agency", query("agency")));
+                answer = Records(path == "/api/awards.xml" ? "awards" : "solicitations", r => AnyChild(r, query("keyword")) && EqualsChild(r, "agency", query("agency")));
             else if ((m = Regex.Match(path, "^/geodata/city_county_links_for_state_of/([^/]+)\\.xml$")).Success)
                 answer = Records("geodata", r => InChild(r, "state-name", m.Groups[1].Value));
             else if ((m = Regex.Match(path, "^/geodata/all_links_for_county_of/([^/]+)/([^/]+)\\.xml$")).Success)
