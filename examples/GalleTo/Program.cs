@@ -38,28 +38,31 @@ if (args[0] == "servers")
     return 0;
 }
 
-MainViewModel viewModel = new MainViewModel();
-// Every answer raises PropertyChanged once: a list's name, or Keywords for an error. An empty
-// item list raises nothing, so the wait also ends after a few quiet seconds.
-viewModel.PropertyChanged += (sender, e) => answers.Release();
-int expected = 1;
-if (args[0] == "search" && args.Length > 1)
-{
-    viewModel.Keywords = args[1];
-    answers.Wait(0);
-    expected = 5;
-    viewModel.LoadData();
-}
-else if (args[0] == "offices" && args.Length > 1)
-{
-    viewModel.LoadOffices(Enum.Parse<OFFICE_TYPE>(args[1]), args.ElementAtOrDefault(2));
-}
-else
+bool search = args[0] == "search";
+if (args.Length < 2 || !search && args[0] != "offices")
 {
     Console.WriteLine("usage: search KEYWORDS | offices TYPE [ZIP] | servers [KEYWORDS]");
     return 2;
 }
+
+MainViewModel viewModel = new MainViewModel();
+if (search)
+{
+    viewModel.Keywords = args[1];
+}
 string keywords = viewModel.Keywords;
+// Every answer raises PropertyChanged once: a list's name, or Keywords for an error. An empty
+// item list raises nothing, so the wait also ends after a few quiet seconds.
+viewModel.PropertyChanged += (sender, e) => answers.Release();
+int expected = search ? 5 : 1;
+if (search)
+{
+    viewModel.LoadData();
+}
+else
+{
+    viewModel.LoadOffices(Enum.Parse<OFFICE_TYPE>(args[1]), args.ElementAtOrDefault(2));
+}
 
 for (int i = 0; i < expected && answers.Wait(TimeSpan.FromSeconds(10)); i++)
 {
