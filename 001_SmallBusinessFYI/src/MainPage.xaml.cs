@@ -40,6 +40,7 @@ namespace SmallBusinessFYI
             if (searchControl1.Visibility == System.Windows.Visibility.Visible)
             {
                 searchControl1.Visibility = System.Windows.Visibility.Collapsed;
+                e.Cancel = true;
             }
         }
         /// <summary>
@@ -90,6 +91,10 @@ namespace SmallBusinessFYI
         {
             ListBox l = sender as ListBox;
             var item = l.SelectedItem as ISBAItem;
+            if (item == null)
+            {
+                return;
+            }
             App.ViewModel.CurrentItem = item;
             this.NavigationService.Navigate(new Uri("/Views/EVLEVIAItemPage.xaml", UriKind.Relative));
         }

@@ -192,8 +192,8 @@ namespace SmallBusinessFYI
 
 
         /// <summary>
-        /// The setter compares values, so reporting the same message twice in a row raises no
-        /// second notification.
+        /// The setter compares values, so assigning the same message twice in a row raises no
+        /// second notification. onRequestError notifies for every error.
         /// </summary>
         public string ErrorMessage
         {
@@ -243,14 +243,16 @@ namespace SmallBusinessFYI
         #region responses
         public void onRequestError(string response)
         {
-            ErrorMessage = response;
+            // Set through the field, so a message that repeats the last one still notifies.
+            _errorMessage = response;
+            this.NotifyPropertyChanged("ErrorMessage");
         }
 
         /// <summary>
         /// The list is routed by the runtime type of its first item. The first matching test wins,
         /// and every item must be castable to that type, or the foreach cast throws
-        /// InvalidCastException. An empty response changes nothing, so the previous results stay on
-        /// screen.
+        /// InvalidCastException. An empty response changes nothing; each search clears the lists it
+        /// fills before it sends its requests.
         /// </summary>
         public void onRequestComplete(List<ISBAItem> response)
         {
@@ -373,6 +375,8 @@ namespace SmallBusinessFYI
         public void LoadFederalData(string keywords, string state = null)
         {
             Keywords = keywords;
+            GrantLoans.Clear();
+            Awards.Clear();
             _finder.GetGrantLoans(Keywords, state, SPECIALTY_TYPE.general_purpose);
             _finder.GetAwards(Keywords, AGENCY.ALL);
             IsFederalDataLoaded = true;
@@ -380,6 +384,10 @@ namespace SmallBusinessFYI
 
         public void LoadStateData(string state)
         {
+            GrantLoans.Clear();
+            LicenseSites.Clear();
+            GovernmentSites.Clear();
+            Programs.Clear();
             _finder.GetGrantLoans(Keywords, state, SPECIALTY_TYPE.general_purpose);
             _finder.GetLicenseSites(state, BUSINESS_TYPE.Other);
             _finder.GetGovernmentSites(state, null);
@@ -390,6 +398,10 @@ namespace SmallBusinessFYI
         public void SearchWebResources(string keywords)
         {
             Keywords = keywords;
+            RecommendedSites.Clear();
+            Greens.Clear();
+            Opportunities.Clear();
+            Solicitations.Clear();
             _finder.GetRecommendedSites(Keywords, null, null);
             _finder.GetGreen(Keywords, GREEN_TYPE.ALL, AGENCY_FULL.ALL);
             _finder.GetOpportunities(Keywords, GREEN_TYPE.ALL, AGENCY_FULL.ALL);

@@ -49,8 +49,8 @@ namespace GalleTo
 
         public void onRequestComplete(List<ISBAItem> response)
         {
-            // An empty result is ignored and the matching list keeps its earlier contents, since
-            // the kind is only known from the first element.
+            // An empty result is ignored, since the kind is only known from the first element.
+            // LoadData has already cleared the lists.
             if (response.Count > 0)
             {
                 // The first element picks the target list. The loop's cast then requires every
@@ -241,6 +241,11 @@ namespace GalleTo
             // Read once, so all five requests use the same text even if Keywords changes while
             // they run, for example through onRequestError.
             String keywords = Keywords;
+            Programs.Clear();
+            Greens.Clear();
+            Opportunities.Clear();
+            Solicitations.Clear();
+            Awards.Clear();
             // The five requests run independently and may complete in any order; each response
             // replaces only its own list.
             _finder.GetGreen(keywords);

@@ -29,6 +29,11 @@ namespace GalleTo.Tests
             Assert.Equal(new[] { "Low-Cost Solar Cell Coatings", "Solar Sail Navigation" }, viewModel.Awards.Select(a => a.Title));
             Assert.Equal("SunLayer Inc.", viewModel.Awards[0].Description);
             Assert.Equal("Coatings that lower the cost of thin-film solar cells.", ((Award)viewModel.Awards[0])._abstract);
+
+            viewModel.Keywords = "grant";
+            Feeds.WaitFor(viewModel, viewModel.LoadData, "Programs");
+            Assert.Empty(viewModel.Greens);
+            Assert.Empty(viewModel.Awards);
         }
 
         [Fact]

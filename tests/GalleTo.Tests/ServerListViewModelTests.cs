@@ -73,7 +73,7 @@ namespace GalleTo.Tests
         }
 
         [Fact]
-        public void ItemXmlWritesExtentsThatReadBackAsTheSameEnvelope()
+        public void ItemXmlWritesExtentsFormVersionAndFieldsThatReadBack()
         {
             var servers = new ServerListViewModel();
             servers.GetServers(false);
@@ -85,6 +85,17 @@ namespace GalleTo.Tests
             Assert.Equal(new[] { -20484820.377935, 1674800.74171, -6832269.993165, 12006761.91289 }, new[] { written.MinX, written.MinY, written.MaxX, written.MaxY });
             Assert.Equal(new[] { written.MinX, written.MinY, written.MaxX, written.MaxY }, new[] { back.MinX, back.MinY, back.MaxX, back.MaxY });
             Assert.Equal("102100", back.CoordinateSystem);
+
+            var form = new ServerListViewModel();
+            form.GetOtherServers("<SERVERS><SERVER display=\"Parcels\" type=\"ESRI_REST\" host=\"gis.example\" location=\"rest\" UseForm=\"true\" version=\"10.1\">"
+                + "<SERVICE NAME=\"Parcels\" ID=\"Parcels\" ImageUrl=\"p.png\"><LAYER NAME=\"Lots\" ID=\"0\"><FIELD NAME=\"APN\" DISPLAY=\"Parcel\" SPECIAL=\"TITLE\"/></LAYER></SERVICE></SERVER></SERVERS>", false);
+            var again = new ServerListViewModel();
+            again.GetOtherServers(form.ItemXML(), false);
+            var server = again.Items.Single().Server;
+            var field = again.Items[0].Views[0].Service.BaseLayers[0].Fields.Single();
+            Assert.True(server.UseForm);
+            Assert.Equal("10.1", server.Version);
+            Assert.Equal(new[] { "APN", "Parcel", "TITLE" }, new[] { field.Name, field.DisplayName, field.SpecialField.ToString() });
         }
 
         [Fact]

@@ -21,6 +21,9 @@ namespace SmallBusinessFYI.Tests
 
             Assert.Equal(new[] { "SBA Microloan Program", "Small Business Innovation Research" }, viewModel.GrantLoans.Select(g => g.Title));
             Assert.Equal(new[] { "Low-Cost Solar Cell Coatings", "Solar Sail Navigation" }, viewModel.Awards.Select(a => a.Title));
+
+            Feeds.WaitFor(viewModel, () => viewModel.LoadFederalData("nomatch"), "GrantLoans");
+            Assert.Empty(viewModel.Awards);
         }
 
         [Fact]
@@ -66,6 +69,8 @@ namespace SmallBusinessFYI.Tests
 
             Assert.NotEmpty(viewModel.ErrorMessage);
             Assert.Empty(viewModel.Offices);
+
+            Feeds.WaitFor(viewModel, () => viewModel.LoadOffices(Code.OFFICE_TYPE.sbdc, null), "ErrorMessage");
         }
     }
 }

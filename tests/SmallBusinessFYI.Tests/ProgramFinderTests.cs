@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using GalleTo.Code;
@@ -65,6 +66,28 @@ namespace SmallBusinessFYI.Tests
             Assert.Null(undated.close_date);
             Assert.Null(undated.days_to_close);
             Assert.Equal(string.Empty, undated.Description);
+
+            Call(f => f.GetOpportunities(""));
+            Assert.Equal(3, Titles().Length);
+        }
+
+        [Fact]
+        public void CoordinatesReadTheSameUnderACommaDecimalCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Call(f => f.GetGovernmentSites("TX"));
+                Assert.Equal(30.2672, ((GovernmentSite)items.Single()).Latitude);
+
+                Call(f => f.GetOffices(OFFICE_TYPE.sbdc, "hub"));
+                Assert.Equal(-97.7446, offices.Single().field_longitude_value);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Xml.Linq;
 using System.Net.NetworkInformation;
@@ -45,13 +46,13 @@ namespace SmallBusinessFYI.Code
         {
             if (!string.IsNullOrEmpty(keyword))
             {
-                GetResults(string.Format("http://green.evlevia.gov/api/sb_search.xml?keyword={0}", keyword), 
+                GetResults(string.Format("http://green.evlevia.gov/api/sb_search.xml?keyword={0}", Uri.EscapeDataString(keyword)), 
                     keyword,
                     new DownloadStringCompletedEventHandler(ProcessOpportunities));
             }
             else
             {
-                GetResults("http://green.evlevia.gov/api/sb_search.xml?keyword={0}", keyword,
+                GetResults("http://green.evlevia.gov/api/sb_search.xml", keyword,
                     new DownloadStringCompletedEventHandler(ProcessOpportunities));
             }
         }
@@ -63,7 +64,7 @@ namespace SmallBusinessFYI.Code
         {
             if (!string.IsNullOrEmpty(keyword))
             {
-                GetResults(string.Format("http://green.evlevia.gov/api/green_search.xml?keyword={0}", keyword), 
+                GetResults(string.Format("http://green.evlevia.gov/api/green_search.xml?keyword={0}", Uri.EscapeDataString(keyword)), 
                     keyword,
                     new DownloadStringCompletedEventHandler(ProcessGreen));
             }
@@ -83,13 +84,13 @@ namespace SmallBusinessFYI.Code
         {
             if (agency != AGENCY.ALL)
             {
-                GetResults(string.Format("http://www.sbir.gov/api/awards.xml?keyword={0}&agency={1}", keyword, agency), 
+                GetResults(string.Format("http://www.sbir.gov/api/awards.xml?keyword={0}&agency={1}", Uri.EscapeDataString(keyword ?? string.Empty), agency), 
                     keyword,
                     new DownloadStringCompletedEventHandler(ProcessAwards));
             }
             else
             {
-                GetResults(string.Format("http://www.sbir.gov/api/awards.xml?keyword={0}", keyword), 
+                GetResults(string.Format("http://www.sbir.gov/api/awards.xml?keyword={0}", Uri.EscapeDataString(keyword ?? string.Empty)), 
                     keyword,
                     new DownloadStringCompletedEventHandler(ProcessAwards));
             }
@@ -121,13 +122,13 @@ namespace SmallBusinessFYI.Code
         {
             if (agency != AGENCY.ALL)
             {
-                GetResults(string.Format("http://www.sbir.gov/api/solicitations.xml?keyword={0}&agency={1}", keyword, agency), 
+                GetResults(string.Format("http://www.sbir.gov/api/solicitations.xml?keyword={0}&agency={1}", Uri.EscapeDataString(keyword ?? string.Empty), agency), 
                     keyword,
                     new DownloadStringCompletedEventHandler(ProcessSolicitations));
             }
             else
             {
-                GetResults(string.Format("http://www.sbir.gov/api/solicitations.xml?keyword={0}", keyword), 
+                GetResults(string.Format("http://www.sbir.gov/api/solicitations.xml?keyword={0}", Uri.EscapeDataString(keyword ?? string.Empty)), 
                     keyword,
                     new DownloadStringCompletedEventHandler(ProcessSolicitations));
 
@@ -224,7 +225,7 @@ namespace SmallBusinessFYI.Code
             else if (!string.IsNullOrEmpty(keywords))
             {
                 
-                GetResults(string.Format("http://api.evlevia.gov/rec_sites/keywords/{0}.xml", keywords), 
+                GetResults(string.Format("http://api.evlevia.gov/rec_sites/keywords/{0}.xml", Uri.EscapeDataString(keywords)), 
                     keywords,
                     new DownloadStringCompletedEventHandler(ProcessRecommendedSites));
             }
@@ -360,8 +361,8 @@ namespace SmallBusinessFYI.Code
                         CountyName = sx.Element("county-name").Value,
                         FullCountyName = sx.Element("full-county-name").Value,
                         ItemName = sx.Element("name").Value,
-                        Latitude = double.Parse(sx.Element("primary-latitude").Value),
-                        Longitude = double.Parse(sx.Element("primary-longitude").Value),
+                        Latitude = double.Parse(sx.Element("primary-latitude").Value, CultureInfo.InvariantCulture),
+                        Longitude = double.Parse(sx.Element("primary-longitude").Value, CultureInfo.InvariantCulture),
                         State = sx.Element("state-name").Value,
                         url = sx.Element("url").Value,
                     };
@@ -402,8 +403,8 @@ namespace SmallBusinessFYI.Code
                     {
                         field_city_value = ox.Element("field_city_value").Value,
                         field_country_value = ox.Element("field_country_value").Value,
-                        field_latitude_value = double.Parse(ox.Element("field_latitude_value").Value),
-                        field_longitude_value = double.Parse(ox.Element("field_longitude_value").Value),
+                        field_latitude_value = double.Parse(ox.Element("field_latitude_value").Value, CultureInfo.InvariantCulture),
+                        field_longitude_value = double.Parse(ox.Element("field_longitude_value").Value, CultureInfo.InvariantCulture),
                         field_name_value = ox.Element("field_name_value").Value,
                         field_postal_code_value = ox.Element("field_postal_code_value").Value,
                         field_province_value = ox.Element("field_province_value").Value,

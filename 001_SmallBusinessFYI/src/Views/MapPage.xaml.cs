@@ -148,8 +148,8 @@ namespace SmallBusinessFYI.Views
 
                     // Index order follows the AddService calls above. Reordering those calls moves
                     // these extents to other services.
-                    _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-                    _currentServer.Server.Services[1].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);  
+                    _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+                    _currentServer.Server.Services[1].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);  
                     
                     break;
 
@@ -191,9 +191,9 @@ namespace SmallBusinessFYI.Views
 
                     // These extents are not in degrees, so the coordinate system is set
                     // explicitly. The Bing and default cases leave it unset.
-                    _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-20484820.377935, 1674800.74171, -6832269.993165, 12006761.91289);
+                    _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-20484820.377935, -6832269.993165, 1674800.74171, 12006761.91289);
                     _currentServer.Server.Services[0].BaseExtent.CoordinateSystem = "102100";
-                    _currentServer.Server.Services[1].BaseExtent = new GISEnvelope(-20484820.377935, 1674800.74171, -6832269.993165, 12006761.91289);
+                    _currentServer.Server.Services[1].BaseExtent = new GISEnvelope(-20484820.377935, -6832269.993165, 1674800.74171, 12006761.91289);
                     _currentServer.Server.Services[1].BaseExtent.CoordinateSystem = "102100"; 
                     break;
 
@@ -243,11 +243,11 @@ namespace SmallBusinessFYI.Views
                     _currentServer.Server.AddService("Full Map", "mapc", ServiceType.ESRI_MAPSERVER);
                     _currentServer.Server.AddService("Basemaps", "Basemaps", ServiceType.ESRI_MAPSERVER);
 
-                    _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-                    _currentServer.Server.Services[1].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-                    _currentServer.Server.Services[2].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-                    _currentServer.Server.Services[3].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-                    _currentServer.Server.Services[4].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
+                    _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+                    _currentServer.Server.Services[1].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+                    _currentServer.Server.Services[2].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+                    _currentServer.Server.Services[3].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+                    _currentServer.Server.Services[4].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
                     break;
             }
 

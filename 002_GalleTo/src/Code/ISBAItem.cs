@@ -12,9 +12,9 @@ namespace GalleTo.Code
         {
             get 
             {
-                // Truncates to at most 85 characters. Description must not be null, since only the
-                // empty string is handled.
-                if (this.Description != string.Empty)
+                // Truncates to at most 85 characters. A null or empty Description gives an empty
+                // string.
+                if (!string.IsNullOrEmpty(this.Description))
                     return Description.Substring(0, Math.Min(this.Description.Length,85));
                 else
                     return string.Empty;

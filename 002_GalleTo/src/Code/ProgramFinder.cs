@@ -29,27 +29,27 @@ namespace GalleTo.Code
         {
             // The keyword goes into the URL path here, while the other searches send it as the
             // keyword query value.
-            GetResults(string.Format("http://green.evlevia.gov/ek/api/{0}/xml", keyword), keyword, ProcessPrograms);
+            GetResults(string.Format("http://green.evlevia.gov/ek/api/{0}/xml", Uri.EscapeDataString(keyword ?? string.Empty)), keyword, ProcessPrograms);
         }
 
         public void GetOpportunities(string keyword)
         {
-            GetResults(string.Format("http://green.evlevia.gov/api/sb_search.xml?keyword={0}", keyword), keyword, ProcessOpportunities);
+            GetResults(string.Format("http://green.evlevia.gov/api/sb_search.xml?keyword={0}", Uri.EscapeDataString(keyword ?? string.Empty)), keyword, ProcessOpportunities);
         }
 
         public void GetSolicitations(string keyword)
         {
-            GetResults(string.Format("http://www.sbir.gov/api/solicitations.xml?keyword={0}", keyword), keyword, ProcessSolicitations);
+            GetResults(string.Format("http://www.sbir.gov/api/solicitations.xml?keyword={0}", Uri.EscapeDataString(keyword ?? string.Empty)), keyword, ProcessSolicitations);
         }
 
         public void GetGreen(string keyword)
         {
-            GetResults(string.Format("http://green.evlevia.gov/api/green_search.xml?keyword={0}", keyword), keyword, ProcessGreen);
+            GetResults(string.Format("http://green.evlevia.gov/api/green_search.xml?keyword={0}", Uri.EscapeDataString(keyword ?? string.Empty)), keyword, ProcessGreen);
         }
 
         public void GetAwards(string keyword)
         {
-            GetResults(string.Format("http://www.sbir.gov/api/awards.xml?keyword={0}", keyword), keyword, ProcessAwards);
+            GetResults(string.Format("http://www.sbir.gov/api/awards.xml?keyword={0}", Uri.EscapeDataString(keyword ?? string.Empty)), keyword, ProcessAwards);
         }
 
         /// <summary>

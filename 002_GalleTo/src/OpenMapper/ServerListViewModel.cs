@@ -107,6 +107,7 @@ namespace OpenMapper
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
@@ -204,6 +205,11 @@ namespace OpenMapper
                     xWriter.WriteAttributeString("ImageUrl", model.ImageUrl);
                     xWriter.WriteAttributeString("location", model.Server.Location);
                     xWriter.WriteAttributeString("map", model.Server.Map);
+                    xWriter.WriteAttributeString("UseForm", model.Server.UseForm.ToString());
+                    if (!string.IsNullOrEmpty(model.Server.Version))
+                    {
+                        xWriter.WriteAttributeString("version", model.Server.Version);
+                    }
 					if (model.Keywords != null)
 					{
 						// Joined with commas so that AddKeywords splits them back into the same
@@ -236,9 +242,9 @@ namespace OpenMapper
                 // or empty.
                 xWriter.Flush();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string sxam = ex.Message;
+                throw;
             }
 
         }
@@ -256,6 +262,14 @@ namespace OpenMapper
 
                     xWriter.WriteAttributeString("EXTENT", string.Format("{0},{1},{2},{3}", l.BaseExtent.MinX, l.BaseExtent.MinY, l.BaseExtent.MaxX, l.BaseExtent.MaxY));
                     xWriter.WriteAttributeString("WKID", l.BaseExtent.CoordinateSystem);
+                }
+                foreach (var f in l.Fields)
+                {
+                    xWriter.WriteStartElement("FIELD");
+                    xWriter.WriteAttributeString("NAME", f.Name);
+                    xWriter.WriteAttributeString("DISPLAY", f.DisplayName);
+                    xWriter.WriteAttributeString("SPECIAL", f.SpecialField.ToString());
+                    xWriter.WriteEndElement(); // "FIELD"
                 }
 
                 xWriter.WriteEndElement(); // "LAYER"
@@ -390,8 +404,10 @@ namespace OpenMapper
                             {
                                 // A favourite whose name is already in Items reuses that existing
                                 // instance, so Items and Favorites hold the same object. The
-                                // favourite's own parsed definition is dropped.
-                                this.Favorites.Add(items.First());
+                                // favourite's own parsed definition is dropped. A name already in
+                                // Favorites is not added again.
+                                if (!this.Favorites.Any(m => m.Name == model.Name))
+                                    this.Favorites.Add(items.First());
                             }
                         }
                         else

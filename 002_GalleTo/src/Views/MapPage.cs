@@ -125,11 +125,11 @@ namespace GalleTo.Views
             _currentServer.Server.AddService("Basemaps", "Basemaps", TALVERIA.Core.GIS.ServiceType.ESRI_MAPSERVER);
             // Extents are assigned by position in Services, so they depend on the order of the
             // AddService calls above.
-            _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-            _currentServer.Server.Services[1].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-            _currentServer.Server.Services[2].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-            _currentServer.Server.Services[3].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
-            _currentServer.Server.Services[4].BaseExtent = new GISEnvelope(-157.253300565478, 1.75307309517436, -38.1716683896011, 72.765055585376);
+            _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+            _currentServer.Server.Services[1].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+            _currentServer.Server.Services[2].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+            _currentServer.Server.Services[3].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
+            _currentServer.Server.Services[4].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
             // Handlers are attached before any request is made, so the first map response from
             // ContentPanel2_Loaded reaches them.
             _currentServer.Server.SetMapEvents(requestComplete, requestError, identifyRequestComplete);
