@@ -7,7 +7,7 @@ using GalleTo.Code;
 namespace GalleTo.Tests
 {
     /// <summary>
-    /// Jobs 8 to 10: GalleTo's search and offices against the feed stand-in, and their rules.
+    /// GalleTo's search and offices against the feed stand-in, and their rules.
     /// </summary>
     public class MainViewModelTests
     {

@@ -6,7 +6,7 @@ using OpenMapper;
 namespace GalleTo.Tests
 {
     /// <summary>
-    /// Jobs 12 and 13: OpenMapper's favourites and server list, and their rules. Each test starts
+    /// OpenMapper's favourites and server list, and their rules. Each test starts
     /// and ends with no saved favourites file.
     /// </summary>
     public class ServerListViewModelTests : IDisposable

@@ -4,7 +4,7 @@ using SmallBusinessFYI;
 namespace SmallBusinessFYI.Tests
 {
     /// <summary>
-    /// Jobs 1 to 5: the view model's searches against the feed stand-in.
+    /// The view model's searches against the feed stand-in.
     /// </summary>
     public class MainViewModelTests
     {

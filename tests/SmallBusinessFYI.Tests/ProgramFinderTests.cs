@@ -9,7 +9,7 @@ using SmallBusinessFYI.Code;
 namespace SmallBusinessFYI.Tests
 {
     /// <summary>
-    /// The rules the searches rest on, and the other forms of ProgramFinder's calls (job 6).
+    /// The rules the searches rest on, and the other forms of ProgramFinder's calls.
     /// </summary>
     public class ProgramFinderTests
     {
