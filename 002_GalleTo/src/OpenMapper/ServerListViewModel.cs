@@ -81,9 +81,8 @@ namespace OpenMapper
                     SaveFavorites();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string dExceptionMessage = ex.Message;
             }
             finally
             {
@@ -127,11 +126,11 @@ namespace OpenMapper
             string url = "http://mapservice.example/OpenAtlas/omviews.ashx?isTrial=" + false + "&keywords=" + keywords;
             try
             {
-                WebClient builder = new WebClient();
+                WebClient client = new WebClient();
                 // The handler runs when the download completes, after this method has returned.
                 // Nothing is loaded until then.
-                builder.DownloadStringCompleted += new DownloadStringCompletedEventHandler(ProcessQueryResponse);
-                builder.DownloadStringAsync(new Uri(url), isTrial);
+                client.DownloadStringCompleted += new DownloadStringCompletedEventHandler(ProcessQueryResponse);
+                client.DownloadStringAsync(new Uri(url), isTrial);
 
             }
             catch (Exception)
@@ -155,9 +154,8 @@ namespace OpenMapper
                     this.GetServers(false);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string xam = ex.Message;
             }
         }
 
@@ -331,8 +329,8 @@ namespace OpenMapper
                             GISService service = server.AddService(et.Attribute(XName.Get("NAME")).Value, et.Attribute(XName.Get("ID")).Value, st);
                             if (et.Attribute(XName.Get("EXTENT")) != null)
                             {
-                                var json = et.Attribute(XName.Get("EXTENT")).Value;
-                                var es = json.Split(',');
+                                var extent = et.Attribute(XName.Get("EXTENT")).Value;
+                                var es = extent.Split(',');
                                 // SaveServers writes EXTENT as MinX,MinY,MaxX,MaxY, but the parts
                                 // are passed in the order 0,2,1,3. For "1,2,3,4" the constructor
                                 // receives 1,3,2,4, so both X bounds come before both Y bounds.
@@ -359,8 +357,8 @@ namespace OpenMapper
                                 GISLayerInfo layerInfo = server.AddLayer(l.Attribute(XName.Get("NAME")).Value, l.Attribute(XName.Get("ID")).Value);
                                 if (l.Attribute(XName.Get("EXTENT")) != null)
                                 {
-                                    var json = l.Attribute(XName.Get("EXTENT")).Value;
-                                    var es = json.Split(',');
+                                    var extent = l.Attribute(XName.Get("EXTENT")).Value;
+                                    var es = extent.Split(',');
                                     // Same reordering as the service extent: file order
                                     // MinX,MinY,MaxX,MaxY is passed as MinX,MaxX,MinY,MaxY.
                                     layerInfo.BaseExtent = new GISEnvelope(double.Parse(es[0]), double.Parse(es[2]), double.Parse(es[1]), double.Parse(es[3]));
@@ -432,9 +430,8 @@ namespace OpenMapper
                     this.NotifyPropertyChanged("Items");
 
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                var itm = ex.Message;
             }
         }
         #endregion
