@@ -70,8 +70,8 @@ namespace SmallBusinessFYI
                 // unchanged.
                 if (!string.IsNullOrEmpty(selected.Value))
                 {
-                    settings.StateCode = ((KeyValuePair<string, string>)e.AddedItems[0]).Value;
-                    settings.StateName = ((KeyValuePair<string, string>)e.AddedItems[0]).Key;
+                    settings.StateCode = selected.Value;
+                    settings.StateName = selected.Key;
                 }
             }
         }

@@ -416,7 +416,7 @@ namespace SmallBusinessFYI.Views
             {
                 double increment = GetNextIncrement(false);
                 this.MyAnimatedScaleTransform.CenterX = position.X;
-                this.MyAnimatedScaleTransform.CenterY = position.Y; ;
+                this.MyAnimatedScaleTransform.CenterY = position.Y;
                 // Preview zoom around the tapped point until the new image opens.
                 this.MyAnimatedScaleTransform.ScaleX = _mode == MAP_MODE.ZOOM_IN ? 1.2 : 0.8;
                 this.MyAnimatedScaleTransform.ScaleY = _mode == MAP_MODE.ZOOM_IN ? 1.2 : 0.8;

@@ -122,7 +122,7 @@ namespace GalleTo.Views
             _currentServer.Server.AddService("Solar Sites", "Solar", ServiceType.ESRI_MAPSERVER);
             _currentServer.Server.AddService("Oil & Gas Leases", "Oil_Gas", ServiceType.ESRI_MAPSERVER);
             _currentServer.Server.AddService("Full Map", "mapc", ServiceType.ESRI_MAPSERVER);
-            _currentServer.Server.AddService("Basemaps", "Basemaps", TALVERIA.Core.GIS.ServiceType.ESRI_MAPSERVER);
+            _currentServer.Server.AddService("Basemaps", "Basemaps", ServiceType.ESRI_MAPSERVER);
             // Extents are assigned by position in Services, so they depend on the order of the
             // AddService calls above.
             _currentServer.Server.Services[0].BaseExtent = new GISEnvelope(-157.253300565478, -38.1716683896011, 1.75307309517436, 72.765055585376);
@@ -233,11 +233,11 @@ namespace GalleTo.Views
             if (IgnoreManipulation()) return;
             // Example: a 48 px drag right on a 480 px image over a 10-unit-wide envelope gives
             // 0.1, so the envelope moves 1 unit left and the map follows the finger.
-            double horzDragPer = ((double)e.HorizontalChange / MapImage.ActualWidth);
+            double horzDragPer = e.HorizontalChange / MapImage.ActualWidth;
             double horzMapChange = -(_map.Envelope.Width) * horzDragPer;
             // Screen Y grows downward and map Y grows upward, so dragging down raises the envelope
             // without a sign flip.
-            double vertDragPer = ((double)e.VerticalChange / MapImage.ActualHeight);
+            double vertDragPer = e.VerticalChange / MapImage.ActualHeight;
             double vertMapChange = _map.Envelope.Height * vertDragPer;
             // The translation is eased from the drag offset back to zero while the panned map is
             // requested.
@@ -469,7 +469,7 @@ namespace GalleTo.Views
             double lon, lat;
             this.GetLatLonFromPosition(location,out lat, out lon);
 
-            double increment = GetNextIncrement(true);
+            GetNextIncrement(true);
             var newEnv = _map.Envelope.Zoom(5, lon, lat);
             _currentServer.Server.GetMap(newEnv);
         }
@@ -531,8 +531,7 @@ namespace GalleTo.Views
 
             double x = lonOffset * MapImage.ActualWidth;
             double y = MapImage.ActualHeight - (latOffset * MapImage.ActualHeight);
-            Point result = new Point(x, y);
-            return result;
+            return new Point(x, y);
         }
 
         private void menuItemReset_Click(object sender, EventArgs e)
