@@ -163,7 +163,7 @@ namespace SmallBusinessFYI.Code
         {
             if (category != BUSINESS_TYPE.Other)
             {
-                GetResults(string.Format("http://api.evlevia.gov/rec_sites/category/{0}.xml", category.ToString().Replace('_',' '), state), 
+                GetResults(string.Format("http://api.evlevia.gov/rec_sites/category/{0}.xml", category.ToString().Replace('_',' ')), 
                     category,
                     new DownloadStringCompletedEventHandler(ProcessLicenses));
             }
@@ -191,7 +191,7 @@ namespace SmallBusinessFYI.Code
                 }
                 else
                 {
-                    GetResults(string.Format("http://api.evlevia.gov/loans_grants/federal.xml", state), 
+                    GetResults("http://api.evlevia.gov/loans_grants/federal.xml", 
                         keywords,
                         new DownloadStringCompletedEventHandler(ProcessGrantLoan));
                 }
@@ -243,8 +243,8 @@ namespace SmallBusinessFYI.Code
             try
             {
                 WebClient w = new WebClient();
-                w.DownloadStringCompleted += new DownloadStringCompletedEventHandler(handler);
-                w.DownloadStringAsync(new Uri((requestUrl)), state);
+                w.DownloadStringCompleted += handler;
+                w.DownloadStringAsync(new Uri(requestUrl), state);
 
             }
             catch (Exception ex)
